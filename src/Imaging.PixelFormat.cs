@@ -94,7 +94,7 @@ namespace Imaging.Interop.Desktop
         /// <returns>   The integer representation of the color in argb. </returns>
         public static int ToArgb (this System.Windows.Media.Color color)
         {
-            return BitConverter.ToInt32(new byte[] {color.A, color.R, color.G, color.B}, 0);
+            return BitConverter.ToInt32(new byte[] {color.B, color.G, color.R, color.A}, 0);
         }
 
         /// <summary>

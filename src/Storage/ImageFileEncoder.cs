@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FpcCCore.Imaging.Interface;
 using Imaging.Interop.Desktop.Storage.Internal;
 using Imaging.Storage;
@@ -22,6 +23,22 @@ namespace Imaging.Interop.Desktop.Storage
         public ImageFileEncoder() : this(new ImageEncoder())
         {
             
+        }
+
+        /// <summary>
+        /// Constructor for dependency injection
+        /// </summary>
+        /// <param name="imageEncoder">The encoder for every format but Bir, Raw and Fmi.</param>
+        public ImageFileEncoder(IImageEncoder imageEncoder)
+        {
+            _imageEncoder = imageEncoder;
+            _imageFormatInformation = new ImageFormatInformation();
+            _imageFileEncoderAdapter = new ImageFileEncoderAdapter(_imageFormatInformation, _imageEncoder);
+
+            // Bir, Raw and Fmi first, then the formats of the encoder.
+            SupportedImageFormats = new[] { ImageFormat.Bir, ImageFormat.Raw, ImageFormat.Fmi }
+                .Concat(_imageFileEncoderAdapter.SupportedImageFormats)
+                .ToArray();
         }
 
         /// <inheritdoc />
