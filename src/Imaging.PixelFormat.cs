@@ -122,18 +122,17 @@ namespace Imaging.Interop.Desktop
             if (fpcBitmap.PixelFormat != FpcPixelFormat.Gray8 && fpcBitmap.PixelFormat != FpcPixelFormat.Color8)
                 throw new ArgumentException("Only 8 bpp (gray) or 32 bpp images supported.");
 
-            var requiredPixelFormatBpp = fpcBitmap.PixelFormat == FpcPixelFormat.Gray8 ? 8 : 32;
+            var requiredPixelFormat = fpcBitmap.PixelFormat.ToPixelFormat();
 
-            // An existing bitmap is reused only when width, height and bits per pixel all match.
-            // The format itself is not compared, so any 32-bpp bitmap of the right size is kept
-            // for Color8. Otherwise the caller's reference is replaced by a new bitmap.
+            // An existing bitmap is reused only when width, height and pixel format all match.
+            // Otherwise the caller's reference is replaced by a new bitmap.
             if (writeableBitmap == null || writeableBitmap.PixelWidth != width ||
                 writeableBitmap.PixelHeight != height ||
-                writeableBitmap.Format.BitsPerPixel != requiredPixelFormatBpp)
+                writeableBitmap.Format != requiredPixelFormat)
             {
                 // At 96 DPI one pixel is one device-independent unit, so the bitmap displays at
                 // its pixel size.
-                writeableBitmap = new WriteableBitmap(width, height, 96.0, 96.0, fpcBitmap.PixelFormat.ToPixelFormat(),
+                writeableBitmap = new WriteableBitmap(width, height, 96.0, 96.0, requiredPixelFormat,
                     null);
             }
            

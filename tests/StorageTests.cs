@@ -109,6 +109,28 @@ namespace Imaging.Interop.Desktop.Tests
         }
 
         [Fact]
+        public void BareFileNamesAreSavedInTheCurrentFolder()
+        {
+            var bitmap = Bitmap(3, 2, FpcPixelFormat.Gray8);
+            var currentDirectory = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = _directory;
+            try
+            {
+                Assert.Equal("scan.png", new ImageFileEncoder().Encode("scan.png", bitmap));
+                Assert.Equal("scan.fmi", new FmiFileEncoder().Encode("scan.png", bitmap));
+                Assert.True(File.Exists(Path.Combine(_directory, "scan.fmi")));
+                using (var decoder = new ImageFileDecoder())
+                {
+                    AssertSameBitmap(bitmap, decoder.Decode(Path.Combine(_directory, "scan.png")));
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = currentDirectory;
+            }
+        }
+
+        [Fact]
         public void FormatsRefuseWhatTheyCannotHold()
         {
             var encoder = new ImageFileEncoder();

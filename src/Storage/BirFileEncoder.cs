@@ -44,7 +44,7 @@ namespace Imaging.Interop.Desktop.Storage
             {
                 birUtility.AddImage(fpcBitmap);
 
-                if (!Directory.Exists(directory))
+                if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);
                 }

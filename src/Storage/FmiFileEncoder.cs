@@ -43,7 +43,7 @@ namespace Imaging.Interop.Desktop.Storage
         {
             using (var container = new FmiContainer())
             {
-                if (!Directory.Exists(directory))
+                if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);
                 }

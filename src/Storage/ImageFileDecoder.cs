@@ -85,6 +85,10 @@ namespace Imaging.Interop.Desktop.Storage
         ///<inheritdoc />
         public IFpcBitmap Decode(string filePath)
         {
+            if (_imageDecoder == null)
+            {
+                throw new ObjectDisposedException("IImageFileDecoder");
+            }
             var imageFormat = _imageFormatInformation.GetImageFormatFromFileName(filePath);
             return Decode(filePath, imageFormat);
         }

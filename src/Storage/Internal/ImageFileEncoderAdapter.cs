@@ -226,8 +226,8 @@ namespace Imaging.Interop.Desktop.Storage.Internal
         private static void CreateDirectoryIfNeeded(string directory)
         {
             // Path.GetDirectoryName returns an empty string for a bare file name such as "a.png",
-            // and an empty or null directory makes CreateDirectory throw.
-            if (!Directory.Exists(directory))
+            // which names the current folder, so there is nothing to create.
+            if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
             {
                 // CreateDirectory also creates every missing parent folder and does nothing if the
                 // folder already exists.
