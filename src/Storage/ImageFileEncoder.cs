@@ -55,7 +55,7 @@ namespace Imaging.Interop.Desktop.Storage
 
             if (customImageFileEncoder != null)
             {
-                return customImageFileEncoder.Encode(directory, filename, fpcBitmap);;
+                return customImageFileEncoder.Encode(directory, filename, fpcBitmap);
             }
 
             return _imageFileEncoderAdapter.Encode(directory, filename, fpcBitmap, imageFormat);

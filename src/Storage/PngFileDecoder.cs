@@ -45,7 +45,7 @@ namespace Imaging.Interop.Desktop.Storage
         {
             // Always decodes as Png, whatever the file's extension. Only the two-argument overload
             // rejects another format.
-            return _imageFileDecoderAdapter.Decode(path, ImageFormat.Png); ;
+            return _imageFileDecoderAdapter.Decode(path, ImageFormat.Png);
         }
 
         /// <inheritdoc />
