@@ -13,7 +13,7 @@ namespace Imaging.Interop.Desktop.Storage
         /// <inheritdoc />
         public ImageFormat GetImageFormatFromFileName(string filePath)
         {
-            var extension = System.IO.Path.GetExtension(filePath);
+            var extension = Path.GetExtension(filePath);
 
             // GetExtension returns an empty string, not null, for a name without an extension, and
             // that case reaches the default branch.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Imaging.Storage;
 using FpcCCore.Imaging.FpcImageData.Interface;
 using FpcCCore.Imaging.Interface;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using FpcCCore.Imaging.Interface;
 using Imaging.Storage;
 using Imaging.Storage.Interface;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using FpcCCore.Imaging.Interface;
 using Imaging.Storage;
 using Imaging.Storage.Interface;
